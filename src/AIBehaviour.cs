@@ -15,6 +15,7 @@ public class AIBehaviour : vObjectDamage {
     bool isIdle, isSearching, isChasing, isAttacking;
     float DistanceToTarget, DirectionToTarget;
     WaitForSeconds StateDelay;
+    IEnumerator Attack;
     [Header("Attributes")]
     public float HP = 100;
     [Header("Movement")]
@@ -36,6 +37,7 @@ public class AIBehaviour : vObjectDamage {
         Agent = GetComponent<NavMeshAgent>();
         // Waits at least one frame, so states are checked about once per frame.
         StateDelay = new WaitForSeconds(0.001f);
+        Attack = StartAttack();
         StartCoroutine(FSM());
     }
 
@@ -47,7 +49,7 @@ public class AIBehaviour : vObjectDamage {
         if (CalculateDistance() < 150) {
             ChangeAIState(States.ATTACKING);
         } else {
-            StopCoroutine(StartAttack());
+            StopCoroutine(Attack);
             isAttacking = false;
             ChangeAIState(States.IDLE);
         }
@@ -82,8 +84,9 @@ public class AIBehaviour : vObjectDamage {
         // FSM calls this every tick, so the flag keeps only one StartAttack loop running.
         if (Target && !isAttacking) {
             isAttacking = true;
-            StartCoroutine(StartAttack());
+            StartCoroutine(Attack = StartAttack());
         }
+        LookAtTarget();
     }
 
     IEnumerator StartAttack() {
@@ -98,7 +101,7 @@ public class AIBehaviour : vObjectDamage {
                     MuzzleFlash.SetActive(true);
                 }
             } else {
-                StopCoroutine(StartAttack());
+                StopCoroutine(Attack);
                 isAttacking = false;
                 ChangeAIState(States.IDLE);
             }
@@ -141,7 +144,7 @@ public class AIBehaviour : vObjectDamage {
 
     private void OnTriggerExit(Collider col) {
         if (col.gameObject.CompareTag("Player")) {
-            StopCoroutine(StartAttack());
+            StopCoroutine(Attack);
             isAttacking = false;
             ChangeAIState(States.IDLE);
         }
@@ -161,10 +164,10 @@ public class AIBehaviour : vObjectDamage {
             if (DeadReplacement) {
                 Destroy(GetComponent<CapsuleCollider>());
                 GameObject Dead = Instantiate(DeadReplacement, Self.position, Self.rotation);
+            }
             gameObject.GetComponent<bl_MiniMapItem>().HideItem();
             GameManager.Instance.TaskComplete();
             Destroy(gameObject);
-            }
         }
     }
 

@@ -18,7 +18,7 @@ public class Object {
     }
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) {
-        var copy = new GameObject { tag = original.tag, layer = original.layer };
+        var copy = new GameObject { tag = original.tag };
         (copy.transform.position, copy.transform.rotation) = (position, rotation);
         return copy;
     }

@@ -46,10 +46,10 @@ public class AIBehaviourTests {
     [Fact]
     public void TurnsToPlayerAsideThenShoots() {
         Play(1);
-        Enter(6, 10);
+        Enter(8, 8);
         Play(2);
         Shows("IDLE");
-        Play(300);
+        Play(130);
         Shows("ATTACK");
     }
 
@@ -85,8 +85,8 @@ public class AIBehaviourTests {
         enemy.GetHit(100);
         Hit("bullet");
         Play(1);
-        Assert.True(enemy.gameObject);
+        Assert.False(enemy.gameObject);
         Assert.Equal(0, enemy.HP);
-        Assert.Equal(0, manager.TasksCompleted);
+        Assert.Equal(1, manager.TasksCompleted);
     }
 }
