@@ -111,10 +111,9 @@ public class AIBehaviour : vObjectDamage {
 
     float CalculateDistance() {
         if (Target != null) {
-            Vector3 EndPos = Target.position - Self.position;
             // Squared length avoids a square root, so any threshold compared with this must be
             // squared too.
-            DistanceToTarget = EndPos.sqrMagnitude;
+            DistanceToTarget = (Target.position - Self.position).sqrMagnitude;
             return DistanceToTarget;
         }
         return 0;
@@ -163,7 +162,7 @@ public class AIBehaviour : vObjectDamage {
             isAlive = false;
             if (DeadReplacement) {
                 Destroy(GetComponent<CapsuleCollider>());
-                GameObject Dead = Instantiate(DeadReplacement, Self.position, Self.rotation);
+                Instantiate(DeadReplacement, Self.position, Self.rotation);
             }
             gameObject.GetComponent<bl_MiniMapItem>().HideItem();
             GameManager.Instance.TaskComplete();
