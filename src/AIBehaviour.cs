@@ -121,12 +121,12 @@ public class AIBehaviour : vObjectDamage {
 
     float LookAtTarget() {
         if (Target != null) {
-            Quaternion CurrentRotation = Quaternion.LookRotation(Target.position - Self.position);
+            Quaternion TargetRotation = Quaternion.LookRotation(Target.position - Self.position);
             // Turns only part of the way per call: with RotateSpeed 5 at 60 fps, each step covers
             // about 0.083 of the remaining angle.
-            Self.rotation = Quaternion.Lerp(Self.rotation, CurrentRotation, Time.deltaTime * RotateSpeed);
+            Self.rotation = Quaternion.Lerp(Self.rotation, TargetRotation, Time.deltaTime * RotateSpeed);
 
-            //Decieding If facing the player or not
+            //Deciding if facing the player or not
             Vector3 DirectionCheck = (Target.position - Self.position).normalized;
             DirectionToTarget = Vector3.Dot(DirectionCheck, Self.forward);
             return DirectionToTarget;
